@@ -13,6 +13,10 @@ namespace WindowsApplication1
 
         public Installer(string[] args)
         {
+            if (args.Contains("/install"))
+                Install();
+            if (args.Contains("/uninstall"))
+                Uninstall();
         }
 
         private void Uninstall()
