@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using WindowsApplication1;
 using Xunit;
@@ -16,7 +18,7 @@ public class InstallerTests
     static List<string> Answer(string answer, Action action)
     {
         var boxes = new List<string>();
-        var timer = new Timer { Interval = 100 };
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
         timer.Tick += delegate
         {
             foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
@@ -53,6 +55,37 @@ public class InstallerTests
             "Information|The software version check cannot be completed but the setup will continue.",
             "PDF/A Converter|Would you like to run the PDF/A Converter now?",
         }, boxes);
+    }
+
+    static void ServeLatest(string version)
+    {
+        int port = FreePort();
+        new Thread(() => UpdateServer.Program.Main(new[] { version, port.ToString() })) { IsBackground = true }.Start();
+        WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+    }
+
+    [Fact]
+    public void InstallUpToDateStartsTheConverterOnYes()
+    {
+        File.Delete("converter-started.txt");
+        ServeLatest("1.0.11.0");
+        var boxes = Answer("Yes", () => new Installer(new[] { "/install" }));
+        Assert.Equal("Information|Your software is up to date.", boxes[1]);
+        for (int i = 0; i < 100 && !File.Exists("converter-started.txt"); i++)
+            Thread.Sleep(100);
+        Assert.True(File.Exists("converter-started.txt"));
+    }
+
+    [Fact]
+    public void InstallWithNewerVersionPointsToItAndStartsNothingOnNo()
+    {
+        File.Delete("converter-started.txt");
+        ServeLatest("1.0.12.0");
+        var boxes = Answer("No", () => new Installer(new[] { "/install" }));
+        Assert.Equal("Information|An updated version of this software is available." +
+                     "\r\nPlease go to http://www.converter-updates.example to download this new version.", boxes[1]);
+        Assert.Equal(3, boxes.Count);
+        Assert.False(File.Exists("converter-started.txt"));
     }
 
     [Fact]
