@@ -23,7 +23,7 @@ namespace WindowsApplication1
         {
             try
             {
-
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\PDFA Converter", false);
             }
             catch(Exception y)
             {

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using WindowsApplication1;
 using Xunit;
 
@@ -86,6 +87,19 @@ public class InstallerTests
                      "\r\nPlease go to http://www.converter-updates.example to download this new version.", boxes[1]);
         Assert.Equal(3, boxes.Count);
         Assert.False(File.Exists("converter-started.txt"));
+    }
+
+    [Fact]
+    public void UninstallRemovesTheConverterSettingsQuietly()
+    {
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\PDFA Converter"))
+        {
+            key.SetValue("Folder", "C:\\PDFA");
+            key.CreateSubKey("Options").Close();
+        }
+        var boxes = Answer("OK", () => new Installer(new[] { "/uninstall" }));
+        Assert.Empty(boxes);
+        Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\PDFA Converter"));
     }
 
     [Fact]
