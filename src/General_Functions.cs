@@ -51,10 +51,11 @@ namespace WindowsApplication1
 
                 string strCheckUrl = "http://www.converter-updates.example/PDFAMaintenanceRelease.aspx?PDFAConverterFileVersion=" + 
                                      PDFAConverterFileVersion + "&b";
-                System.Net.WebClient Client = new System.Net.WebClient();
                 // Any network or HTTP failure here throws and is caught below, so setup never
                 // stops on a failed check.
-                string strDownloadUrl = Client.DownloadString(strCheckUrl);
+                string strDownloadUrl;
+                using (System.Net.WebClient Client = new System.Net.WebClient())
+                    strDownloadUrl = Client.DownloadString(strCheckUrl);
                 
 
 
