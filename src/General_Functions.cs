@@ -53,20 +53,20 @@ namespace WindowsApplication1
                                      PDFAConverterFileVersion + "&b";
                 // Any network or HTTP failure here throws and is caught below, so setup never
                 // stops on a failed check.
-                string strDownloadUrl;
+                string strCheckReply;
                 using (System.Net.WebClient Client = new System.Net.WebClient())
-                    strDownloadUrl = Client.DownloadString(strCheckUrl);
+                    strCheckReply = Client.DownloadString(strCheckUrl);
                 
 
 
                 // The reply must match "Y" or "N" exactly; any other body, including an empty one,
                 // falls through to the "cannot be completed" message.
-                if (strDownloadUrl == "Y")
+                if (strCheckReply == "Y")
                 {
                     //Software is upto date, continue to the request to run the converter
                     TopMostMessageBox.Show("Your software is up to date.", "Information", MessageBoxButtons.OK);
                 }
-                else if (strDownloadUrl == "N")
+                else if (strCheckReply == "N")
                 {
                     TopMostMessageBox.Show("An updated version of this software is available." +
                                                     "\r\nPlease go to http://www.converter-updates.example to download this new version.",
