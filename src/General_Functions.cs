@@ -25,10 +25,10 @@ namespace WindowsApplication1
             {
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\PDFA Converter", false);
             }
-            catch(Exception y)
+            catch(Exception ex)
             {
                 // Reports the failure and returns instead of stopping the program.
-                MessageBox.Show(y.Message,"PDF/A Converter",MessageBoxButtons.OK,MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message,"PDF/A Converter",MessageBoxButtons.OK,MessageBoxIcon.Error);
             }
         }
         
