@@ -5,7 +5,7 @@ namespace WindowsApplication1
         [System.STAThread]
         private static void Main(string[] args)
         {
-            Installer installer = new Installer(args);
+            new Installer(args);
         }
     }
 }
